@@ -48,7 +48,7 @@ public class CameraManager : MonoBehaviour
         m_ProCamera2D.enabled = isFollow;
     }
 
-    public void Shake(bool slowTime, bool isBigShake)
+    public void Shake(bool slowTime, bool isBigShake = false)
     {
         // Shake does nothing until InitData has found the shake component on the main camera.
         if (m_CameraShake == null)

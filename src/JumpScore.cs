@@ -44,7 +44,7 @@ public class JumpScore : MonoBehaviour
               m_FadeTween = m_ScoreText.DOFade(0, 1).SetUpdate(true).SetEase(Ease.OutQuart).OnComplete(() =>
               {
                   // Returns the object to the pool once it has faded out.
-                  PoolManager.Pool.Remove(gameObject);
+                  BraraNex.PoolManager.Pool.Remove(gameObject);
               });
           });
     }

@@ -315,6 +315,6 @@ public class Plat : MonoBehaviour
 
     public void Remove()
     {
-        PoolManager.Pool.Remove(transform.gameObject);
+        BraraNex.PoolManager.Pool.Remove(transform.gameObject);
     }
 }

@@ -34,8 +34,8 @@ public class UI : MonoBehaviour
     /// </summary>
     public void JumpScore(int score, Transform worldObject)
     {
-        var pos = worldObject.WorldToUI(m_CanvasScaler);
-        JumpScore jScore = PoolManager.Pool.Spawn("JumpScore").GetComponent<JumpScore>();
+        var pos = Utils.WorldToUI(worldObject, m_CanvasScaler);
+        JumpScore jScore = BraraNex.PoolManager.Pool.Spawn("JumpScore").GetComponent<JumpScore>();
         jScore.transform.SetParent(transform);
         jScore.transform.localPosition = pos + Vector3.up * Random.Range(150, 300);
         jScore.Show(score);

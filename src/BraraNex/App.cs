@@ -52,14 +52,14 @@ namespace BraraNex
                 return;
             }
             m_IsSlowing = true;
-            m_TimeScale = Time.timeScale;
+            m_TimeScale = UnityEngine.Time.timeScale;
             // Requesting the current scale does nothing.
             if (m_TimeScale == timeScale)
             {
                 m_IsSlowing = false;
                 return;
             }
-            Time.timeScale = timeScale;
+            UnityEngine.Time.timeScale = timeScale;
             if (second <= 0)
             {
                 m_IsSlowing = false;
@@ -74,7 +74,7 @@ namespace BraraNex
         {
             // Realtime wait, otherwise a scale near zero would stretch the delay indefinitely.
             yield return new WaitForSecondsRealtime(m_SlowTimeSecond);
-            Time.timeScale = m_TimeScale;
+            UnityEngine.Time.timeScale = m_TimeScale;
             m_IsSlowing = false;
         }
     }

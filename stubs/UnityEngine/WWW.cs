@@ -1,0 +1,38 @@
+// Stand-in for UnityEngine.WWW (Unity's engine is not available here): a real HTTP GET in the
+// background, through the proxy that the standard http_proxy setting names.
+using System;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+    public class WWW : IDisposable
+    {
+        static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        readonly Task<string> m_Request;
+
+        public WWW(string url)
+        {
+            m_Request = s_Client.GetStringAsync(url);
+        }
+
+        public bool isDone
+        {
+            get { return m_Request.IsCompleted; }
+        }
+
+        public string error
+        {
+            get { return m_Request.IsFaulted ? m_Request.Exception.GetBaseException().Message : null; }
+        }
+
+        public string text
+        {
+            get { return m_Request.IsCompletedSuccessfully ? m_Request.Result : string.Empty; }
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}
