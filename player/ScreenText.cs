@@ -90,6 +90,8 @@ namespace Player
                       .Append("  new-record ").Append(YesNo(Active(fail, "NewRecord"))).Append("  record ").Append(TextOf(fail, "Record"))
                       .Append("  revive ").Append(YesNo(Active(fail, "ReviveButton"))).Append('\n');
                 }
+                var popups = ui.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.GetComponent<JumpScore>() != null).Select(t => t.GetComponent<Text>().text);
+                sb.Append("popups ").Append(string.Join(" ", popups)).Append('\n');
                 if (Active(ui, "Panel_Success"))
                 {
                     sb.Append("success ").Append(TextOf(ui, "Panel_Success/Layer/SuccessText")).Append('\n');
@@ -159,6 +161,9 @@ namespace Player
                 }
                 sb.Append('\n');
             }
+            var items = world.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.GetComponent<Model_SuperSpeedItem>() != null);
+            var falling = world.transform.parent.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.GetComponent<Plat>() != null);
+            sb.Append("boost items ").Append(items.Count()).Append("  falling rings ").Append(falling.Count()).Append('\n');
             if (GameObject.Find("PlatOver") != null)
             {
                 sb.Append("finish y ").Append(F(GameObject.Find("PlatOver").transform.position.y)).Append('\n');
