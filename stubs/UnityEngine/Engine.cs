@@ -548,7 +548,11 @@ namespace UnityEngine
                 }
                 if (!co.m_Done && Ready(co, endOfFrame))
                 {
+                    // A resumed coroutine waits behind those already waiting, as Unity's delayed
+                    // calls are kept in the order they were registered.
                     Advance(co);
+                    s_Coroutines.Remove(co);
+                    s_Coroutines.Add(co);
                 }
             }
             s_Coroutines.RemoveAll(co => co.m_Done);

@@ -16,6 +16,7 @@ namespace Tests
     {
         readonly Process m_Process;
         readonly StringBuilder m_Errors = new StringBuilder();
+        readonly StringBuilder m_Heard = new StringBuilder();
 
         /// <summary>A new prefs file holding the given saved values (key, value, key, value ...).</summary>
         public static string Prefs(params string[] keyValues)
@@ -78,7 +79,9 @@ namespace Tests
                 }
             }
             Assert.True(line != null, "the player ended: " + sb + m_Errors);
-            return new State(sb.ToString());
+            var state = new State(sb.ToString());
+            m_Heard.Append(state.Line("sounds").Substring(6)).Append(' ').Append(state.Line("android").Substring(7)).Append("; ");
+            return state;
         }
 
         /// <summary>Drags the tower by the given degrees (the parts' angles from the ball fall by as much).</summary>
@@ -86,6 +89,12 @@ namespace Tests
         {
             string x = (540 + degrees / (360f / 1080 * 1.65f)).ToString(System.Globalization.CultureInfo.InvariantCulture);
             Do("down 540 900", "move " + x + " 900", "up");
+        }
+
+        /// <summary>The sounds and Android calls that the states so far have shown.</summary>
+        public string Heard
+        {
+            get { return m_Heard.ToString(); }
         }
 
         /// <summary>Waits in steps of 0.05 s until the screen shows what is wanted.</summary>
