@@ -42,6 +42,7 @@ namespace Player
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             Console.Out.Flush();
             UnityEngine.Random.InitState(seed);
+            IOSStore.Use(typeof(IOSIAP).Assembly);
             Scenes.Register();
             SceneManager.LoadScene("Load");
             Engine.Step(Engine.frameTime);

@@ -44,7 +44,10 @@ public class GameManager : MonoBehaviour
         var sample = MobileManager.GetInstance();
         sample.WaitForShowVideo = delegate
         {
+            // isMute also saves the setting, which ShowVideoComplete reads back: keep the user's.
+            bool saved = userData.isMute;
             ui.m_open.isMute = true;
+            userData.isMute = saved;
         };
         sample.VideoIsNotReady = delegate
         {

@@ -45,6 +45,7 @@ public class MobileManager : MonoBehaviour {
             {
                 VideoIsNotReady();
             }
+            if (ShowVideoComplete != null) ShowVideoComplete();
         };
     }
 
@@ -112,7 +113,9 @@ public class MobileManager : MonoBehaviour {
 
     public static void ShowVideo(string showType, UnityAction<bool> callback)
     {
+        if (m_Instance.WaitForShowVideo != null) m_Instance.WaitForShowVideo();
         m_Instance.m_AndroidManager.ShowVideoAds(showType, (success)=> {
+            if (m_Instance.ShowVideoComplete != null) m_Instance.ShowVideoComplete();
             if(callback != null)
             {
                 callback(success);

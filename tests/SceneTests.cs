@@ -295,8 +295,8 @@ namespace Tests
             using (var run = new PlayerRun(prefs))
             {
                 run.Do("down 540 900", "up");
-                State s = run.Play(x => Score(x) == "12");
-                run.Play(Failed, p => p.Colour != s.Get("ball", "colour") && !p.Trigger);
+                run.Play(x => Score(x) == "12");
+                run.Die();
             }
             using (var run = new PlayerRun(prefs))
             {

@@ -21,6 +21,7 @@ namespace Tests
             s_Started = true;
             PlayerPrefs.path = Path.GetTempFileName();
             UnityEngine.Random.InitState(7);
+            IOSStore.Use(typeof(IOSIAP).Assembly);
             Player.Scenes.Register();
             SceneManager.LoadScene("Load");
             Engine.Run(5);

@@ -130,6 +130,17 @@ namespace Tests
             }, seconds);
         }
 
+        /// <summary>Plays until the game is over, steering a part of another colour or a trigger under the ball.</summary>
+        public State Die()
+        {
+            string colour = null;
+            return Play(s =>
+            {
+                colour = s.Get("ball", "colour");
+                return s.Line("panels").Contains("Panel_Fail");
+            }, p => p.Trigger || (p.Colour != colour && p.Colour != "#FFFFFF" && p.Colour != "#00FFFF"), 120);
+        }
+
         /// <summary>Quits and checks that the player ended cleanly with no exception.</summary>
         public void Dispose()
         {
