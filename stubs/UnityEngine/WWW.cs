@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.WWW (Unity's engine is not available here): a real HTTP GET in the
 // background, through the proxy that the standard http_proxy setting names.
 using System;
+using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -8,12 +9,20 @@ namespace UnityEngine
 {
     public class WWW : IDisposable
     {
-        static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        readonly HttpClient m_Client;
         readonly Task<string> m_Request;
 
         public WWW(string url)
         {
-            m_Request = s_Client.GetStringAsync(url);
+            string proxy = Environment.GetEnvironmentVariable("http_proxy") ?? Environment.GetEnvironmentVariable("HTTP_PROXY");
+            var handler = new HttpClientHandler();
+            if (!string.IsNullOrEmpty(proxy))
+            {
+                handler.Proxy = new WebProxy(proxy);
+                handler.UseProxy = true;
+            }
+            m_Client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(10) };
+            m_Request = m_Client.GetStringAsync(url);
         }
 
         public bool isDone
@@ -33,6 +42,7 @@ namespace UnityEngine
 
         public void Dispose()
         {
+            m_Client.Dispose();
         }
     }
 }

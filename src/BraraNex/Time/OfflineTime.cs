@@ -262,7 +262,7 @@ namespace BraraNex.Time
             var dt = Convert.ToDateTime(tempArry[1] + " " + tempArry[2]).Add(timeSpan);  //修正本地时间 需要  执行这句代码前的间隔时间
             // Shifts the UTC reply by eight hours.
             m_WebTime = dt.AddHours(8);
-            return _dateTime;
+            return m_WebTime;
         }
         #endregion
     }
