@@ -101,6 +101,12 @@ namespace Player
             {
                 DescribeLevel(sb, Ball.Instance);
             }
+            GameObject bg = GameObject.Find("BG");
+            if (bg != null)
+            {
+                sb.Append("background clouds ").Append(bg.transform.Cast<Transform>().Count(t => t.gameObject.activeSelf))
+                  .Append("  colour ").Append(Hex(GameObject.Find("Background").GetComponent<Image>().color)).Append('\n');
+            }
             Camera main = Camera.main;
             if (main != null)
             {

@@ -66,6 +66,12 @@ namespace Tests
                 PlatChange.GetInstance().passNum = 10;
                 Difficult.GetPlet(plat, 20, 45);
                 Assert.StartsWith("Plat_0_", plat.name);
+                PlatChange.GetInstance().passNum = 500;
+                for (int i = 0; i < 20; i++)
+                {
+                    Difficult.GetPlet(plat, 0, 45);
+                    Assert.DoesNotContain("Plat_0_", plat.name);
+                }
             }
             finally
             {
@@ -197,6 +203,9 @@ namespace Tests
             Assert.False(change.isSuper);
             Assert.False(blur.enabled);
             Assert.Equal(GameManager.value.timeScale, Time.timeScale);
+            Engine.Run(1.3f);
+            Ball.Instance.sleep = true;
+            Time.timeScale = GameManager.value.timeScale;
         }
 
         [Fact]
