@@ -6,49 +6,20 @@ using UnityEngine;
 
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
+    /// <summary>An int kept as is; it converts both ways, so comparisons are plain int ones.</summary>
     [Serializable]
-    public struct ObscuredInt : IEquatable<ObscuredInt>
+    public struct ObscuredInt
     {
         int m_Value;
 
-        public ObscuredInt(int value)
-        {
-            m_Value = value;
-        }
-
         public static implicit operator ObscuredInt(int value)
         {
-            return new ObscuredInt(value);
+            return new ObscuredInt { m_Value = value };
         }
 
         public static implicit operator int(ObscuredInt value)
         {
             return value.m_Value;
-        }
-
-        public static bool operator ==(ObscuredInt a, ObscuredInt b)
-        {
-            return a.m_Value == b.m_Value;
-        }
-
-        public static bool operator !=(ObscuredInt a, ObscuredInt b)
-        {
-            return a.m_Value != b.m_Value;
-        }
-
-        public bool Equals(ObscuredInt other)
-        {
-            return m_Value == other.m_Value;
-        }
-
-        public override bool Equals(object obj)
-        {
-            return obj is ObscuredInt o && Equals(o) || obj is int i && m_Value == i;
-        }
-
-        public override int GetHashCode()
-        {
-            return m_Value.GetHashCode();
         }
 
         public override string ToString()
@@ -58,48 +29,18 @@ namespace CodeStage.AntiCheat.ObscuredTypes
     }
 
     [Serializable]
-    public struct ObscuredBool : IEquatable<ObscuredBool>
+    public struct ObscuredBool
     {
         bool m_Value;
 
-        public ObscuredBool(bool value)
-        {
-            m_Value = value;
-        }
-
         public static implicit operator ObscuredBool(bool value)
         {
-            return new ObscuredBool(value);
+            return new ObscuredBool { m_Value = value };
         }
 
         public static implicit operator bool(ObscuredBool value)
         {
             return value.m_Value;
-        }
-
-        public static bool operator ==(ObscuredBool a, ObscuredBool b)
-        {
-            return a.m_Value == b.m_Value;
-        }
-
-        public static bool operator !=(ObscuredBool a, ObscuredBool b)
-        {
-            return a.m_Value != b.m_Value;
-        }
-
-        public bool Equals(ObscuredBool other)
-        {
-            return m_Value == other.m_Value;
-        }
-
-        public override bool Equals(object obj)
-        {
-            return obj is ObscuredBool o && Equals(o) || obj is bool b && m_Value == b;
-        }
-
-        public override int GetHashCode()
-        {
-            return m_Value.GetHashCode();
         }
 
         public override string ToString()

@@ -48,11 +48,6 @@ namespace MEC
             get { return Time.time; }
         }
 
-        public static float DeltaTime
-        {
-            get { return Time.deltaTime; }
-        }
-
         public static CoroutineHandle RunCoroutine(IEnumerator<float> coroutine)
         {
             return RunCoroutine(coroutine, null);

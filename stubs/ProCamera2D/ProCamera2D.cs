@@ -43,11 +43,6 @@ namespace Com.LuisPedroFonseca.ProCamera2D
             return target;
         }
 
-        public void RemoveCameraTarget(Transform targetTransform)
-        {
-            CameraTargets.RemoveAll(t => t.TargetTransform == targetTransform);
-        }
-
         /// <summary>Puts the camera on its targets at once.</summary>
         public void ResetMovement()
         {

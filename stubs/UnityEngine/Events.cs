@@ -31,11 +31,6 @@ namespace UnityEngine.Events
             }
         }
 
-        internal void Remove(Delegate call)
-        {
-            Calls.RemoveAll(d => d.Equals(call));
-        }
-
         public void RemoveAllListeners()
         {
             Calls.Clear();
@@ -66,11 +61,6 @@ namespace UnityEngine.Events
             Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            Remove(call);
-        }
-
         public void Invoke()
         {
             Each<UnityAction>(a => a());
@@ -85,11 +75,6 @@ namespace UnityEngine.Events
             Add(call);
         }
 
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            Remove(call);
-        }
-
         public void Invoke(T0 arg0)
         {
             Each<UnityAction<T0>>(a => a(arg0));
@@ -102,11 +87,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0, T1> call)
         {
             Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0, T1> call)
-        {
-            Remove(call);
         }
 
         public void Invoke(T0 arg0, T1 arg1)

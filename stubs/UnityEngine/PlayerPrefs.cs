@@ -70,11 +70,6 @@ namespace UnityEngine
             return sb.ToString();
         }
 
-        public static bool HasKey(string key)
-        {
-            return Values.ContainsKey(key);
-        }
-
         public static void DeleteKey(string key)
         {
             Values.Remove(key);

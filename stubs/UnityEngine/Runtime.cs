@@ -101,11 +101,6 @@ namespace UnityEngine
         {
             Write("Error: ", string.Format(format, args));
         }
-
-        public static void LogException(Exception e)
-        {
-            Write("Exception: ", e);
-        }
     }
 
     public enum TouchPhase

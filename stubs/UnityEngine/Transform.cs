@@ -109,11 +109,6 @@ namespace UnityEngine
             }
         }
 
-        public int GetSiblingIndex()
-        {
-            return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
-        }
-
         public Vector3 localPosition
         {
             get { return m_LocalPosition; }
@@ -188,21 +183,6 @@ namespace UnityEngine
         public Vector3 forward
         {
             get { return rotation * Vector3.forward; }
-        }
-
-        public Vector3 TransformPoint(Vector3 p)
-        {
-            return localToWorldMatrix.MultiplyPoint3x4(p);
-        }
-
-        public Vector3 InverseTransformPoint(Vector3 p)
-        {
-            return worldToLocalMatrix.MultiplyPoint3x4(p);
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 d)
-        {
-            return Quaternion.Inverse(rotation) * d;
         }
 
         public new T GetComponentInChildren<T>()

@@ -141,13 +141,6 @@ namespace UnityEngine
                 m20 * p.x + m21 * p.y + m22 * p.z + m23);
         }
 
-        public Vector3 MultiplyPoint(Vector3 p)
-        {
-            Vector3 v = MultiplyPoint3x4(p);
-            float w = 1f / (m30 * p.x + m31 * p.y + m32 * p.z + m33);
-            return new Vector3(v.x * w, v.y * w, v.z * w);
-        }
-
         public Vector3 MultiplyVector(Vector3 v)
         {
             return new Vector3(
