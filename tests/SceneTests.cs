@@ -228,6 +228,8 @@ namespace Tests
                 State s = run.Play(x => x.Get("ball", "super") == "yes");
                 Assert.Equal("100", s.Get("ball", "energy"));
                 Assert.Contains("RadialBlur on", s.Line("camera"));
+                run.Turn(90);
+                Assert.Equal(s.Get("tower", "tower"), run.State().Get("tower", "tower"));
                 float y = s.Number("ball", "y");
                 run.Do("wait 0.5");
                 Assert.Equal(y, run.State().Number("ball", "y"), 1);
