@@ -8,9 +8,6 @@ namespace Colorful
     {
         public Texture2D LookupTexture;
 
-        [Range(0f, 1f)]
-        public float Amount = 1f;
-
         protected override void OnRenderImage(RenderTexture source, RenderTexture destination)
         {
             if (LookupTexture == null)
@@ -19,7 +16,6 @@ namespace Colorful
                 return;
             }
             Material.SetTexture("_LookupTex", LookupTexture);
-            Material.SetFloat("_Amount", Amount);
             Graphics.Blit(source, destination, Material);
         }
 

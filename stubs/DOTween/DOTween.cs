@@ -255,20 +255,20 @@ namespace DG.Tweening
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
         {
-            return new ValueTweener<float>(target, () => target.localPosition.x, v =>
-            {
-                Vector3 p = target.localPosition;
-                p.x = v;
-                target.localPosition = p;
-            }, LerpFloat, endValue, duration);
+            return DOLocalMove(target, 0, endValue, duration);
         }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
         {
-            return new ValueTweener<float>(target, () => target.localPosition.y, v =>
+            return DOLocalMove(target, 1, endValue, duration);
+        }
+
+        static Tweener DOLocalMove(Transform target, int axis, float endValue, float duration)
+        {
+            return new ValueTweener<float>(target, () => target.localPosition[axis], v =>
             {
                 Vector3 p = target.localPosition;
-                p.y = v;
+                p[axis] = v;
                 target.localPosition = p;
             }, LerpFloat, endValue, duration);
         }
