@@ -116,7 +116,7 @@ namespace Player
                     {
                         return "no active button " + w[1] + "\n";
                     }
-                    button.Press();
+                    Engine.Post(button.Press);
                     Engine.Step(Engine.frameTime);
                     return string.Empty;
                 case "wait":

@@ -43,6 +43,7 @@ public class PlatChange
         if (!m_Init)
         {
             m_Init = true;
+            m_Score = PlayerPrefs.GetInt(m_ID_Score, 0);
             m_Camera = GameManager.camera2D.cameraTransform;
             if (isUnlimited)
             {

@@ -63,10 +63,11 @@ public static class ObjectPoolController
             return m_Objects.Count;
         }
 
-        /// <summary>One more clone waiting in the pool; inactive (not woken) unless preloadActive.</summary>
+        /// <summary>One more clone waiting in the pool, inactive; made active (so woken) first when preloadActive.</summary>
         public void PreloadInstance(bool preloadActive)
         {
             PoolableObject po = NewClone(null, preloadActive);
+            po.gameObject.SetActive(false);
             po.m_Available = true;
             m_Free.Add(po);
             if (Settings(po).doNotDestroyOnLoad && po.transform.parent == null)

@@ -1,7 +1,11 @@
 // Stand-in for CodeStage.AntiCheat.ObscuredTypes (Anti-Cheat Toolkit, an asset-store package not
 // available here): ObscuredInt/ObscuredBool as plain values and ObscuredPrefs stored through
-// UnityEngine.PlayerPrefs (bools as ints 0/1 under the same key). No encryption.
+// UnityEngine.PlayerPrefs under the same keys, each value obscured: its type and text XORed with
+// the stand-in's own fixed mask, then base64. A stored value that doesn't come back as a value of
+// its type (one written by hand, say) reads as the default.
 using System;
+using System.Globalization;
+using System.Text;
 using UnityEngine;
 
 namespace CodeStage.AntiCheat.ObscuredTypes
@@ -51,34 +55,66 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
     public static class ObscuredPrefs
     {
+        static readonly byte[] Mask = Encoding.UTF8.GetBytes("ObscuredPrefs stand-in");
+
+        static byte[] Masked(byte[] bytes)
+        {
+            for (int i = 0; i < bytes.Length; i++)
+            {
+                bytes[i] ^= Mask[i % Mask.Length];
+            }
+            return bytes;
+        }
+
+        static void Write(string key, char type, string value)
+        {
+            PlayerPrefs.SetString(key, Convert.ToBase64String(Masked(Encoding.UTF8.GetBytes(type + value))));
+        }
+
+        /// <summary>The stored text if it was stored as that type, else null.</summary>
+        static string Read(string key, char type)
+        {
+            try
+            {
+                string text = Encoding.UTF8.GetString(Masked(Convert.FromBase64String(PlayerPrefs.GetString(key, string.Empty))));
+                return text.Length > 0 && text[0] == type ? text.Substring(1) : null;
+            }
+            catch (FormatException)
+            {
+                return null;
+            }
+        }
+
         public static int GetInt(string key, int defaultValue = 0)
         {
-            return PlayerPrefs.GetInt(key, defaultValue);
+            int value;
+            return int.TryParse(Read(key, 'i'), NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
         }
 
         public static void SetInt(string key, int value)
         {
-            PlayerPrefs.SetInt(key, value);
+            Write(key, 'i', value.ToString(CultureInfo.InvariantCulture));
         }
 
         public static bool GetBool(string key, bool defaultValue = false)
         {
-            return PlayerPrefs.GetInt(key, defaultValue ? 1 : 0) != 0;
+            bool value;
+            return bool.TryParse(Read(key, 'b'), out value) ? value : defaultValue;
         }
 
         public static void SetBool(string key, bool value)
         {
-            PlayerPrefs.SetInt(key, value ? 1 : 0);
+            Write(key, 'b', value.ToString());
         }
 
         public static string GetString(string key, string defaultValue = "")
         {
-            return PlayerPrefs.GetString(key, defaultValue);
+            return Read(key, 's') ?? defaultValue;
         }
 
         public static void SetString(string key, string value)
         {
-            PlayerPrefs.SetString(key, value);
+            Write(key, 's', value);
         }
 
         public static void Save()

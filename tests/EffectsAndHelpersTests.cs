@@ -142,6 +142,7 @@ namespace Tests
                 return n;
             }).ToArray();
             Assert.Equal(new[] { 0, 0, 1, 1, 2, 2 }, counts);
+            Assert.Null(GameObject.Find("Coin(Clone)"));
 
             GameObject coin = Pool.Spawn("Coin");
             Assert.True(coin.activeSelf);

@@ -18,7 +18,7 @@ namespace Tests
         [Fact]
         public void NoAdsPurchaseThatIsNotPaidChangesNothing()
         {
-            string prefs = PlayerRun.Prefs("tutorial check", "1", "save - level", "1");
+            string prefs = PlayerRun.Prefs("tutorial check", "1", "save - level", "1", "save - noAds", "1");
             using (var run = new PlayerRun(prefs))
             {
                 run.Do("click NoAdsButton", "wait 0.5", "down 540 900", "up");
@@ -146,16 +146,20 @@ namespace Tests
         [Fact]
         public void SoundIsOffDuringTheReviveVideoThenBackToTheSavedSetting()
         {
-            foreach (string mute in new[] { "0", "1" })
+            foreach (bool mute in new[] { false, true })
             {
-                using (var run = new PlayerRun(PlayerRun.Prefs("tutorial check", "1", "save - music", mute)))
+                using (var run = new PlayerRun(PlayerRun.Prefs("tutorial check", "1")))
                 {
+                    if (mute)
+                    {
+                        run.Do("click MusicButton");
+                    }
                     run.Do("down 540 900", "up");
                     run.Die();
                     run.Do("click ReviveButton", "wait 0.5");
                     Assert.Equal("volume sfx 0.00  music 0.00", run.State().Line("volume"));
                     State s = run.Until(x => !Failed(x));
-                    Assert.Equal(mute == "1" ? "volume sfx 0.00  music 0.00" : "volume sfx 1.00  music 1.00", s.Line("volume"));
+                    Assert.Equal(mute ? "volume sfx 0.00  music 0.00" : "volume sfx 1.00  music 1.00", s.Line("volume"));
                 }
             }
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using BraraNex.PoolManager;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
@@ -217,6 +218,11 @@ namespace Tests
             change.bestScore = start + 30;
             Assert.Equal(start + 50, change.bestScore);
             Assert.Equal(start + 50, PlayerPrefs.GetInt("unlimitedScore"));
+
+            PlayerPrefs.SetInt("unlimitedScore", start + 80);
+            typeof(PlatChange).GetField("m_Init", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(change, false);
+            change.InitData(Ball.Instance.transform.position);
+            Assert.Equal(start + 80, change.bestScore);
         }
     }
 }

@@ -15,6 +15,7 @@ namespace Tests
             {
                 State first = run.State();
                 Assert.Equal("Load", first.Get("scene", "scene"));
+                Assert.EndsWith("effects Pixelate off RadialBlur off Vibrance off FastMobileBloom off", first.Line("camera"));
                 run.Do("wait 1");
                 float bar = run.State().Number("loading", "bar");
                 Assert.InRange(bar, 0.05f, 0.99f);
@@ -179,6 +180,15 @@ namespace Tests
                 Assert.Equal(new[] { "#FFFFFF", "#FFFFFF", "#FFFFFF" }, s.Rings[0].Parts.Skip(2).Take(3).Select(p => p.Colour));
                 run.Play(Failed, p => p.Trigger);
             }
+            using (var run = new PlayerRun(PlayerRun.Prefs()))
+            {
+                run.Turn(-139);
+                State s = run.State();
+                Assert.Equal(Blue, s.Get("ball", "colour"));
+                Assert.Equal(new[] { Green + "@30", Blue + "@0" }, s.Rings[1].Parts.Take(2).Select(p => p.Colour + "@" + p.Angle));
+                s = run.Until(x => Score(x) == "3" || Failed(x));
+                Assert.Equal("3", Score(s));
+            }
         }
 
         [Fact]
@@ -267,15 +277,8 @@ namespace Tests
             using (var run = new PlayerRun(PlayerRun.Prefs()))
             {
                 run.Do("down 540 900", "up");
-                State s = run.Until(Failed);
+                State s = run.Until(Failed, step: 0.01f);
                 Assert.Equal("fail 23%  countdown 1.00  new-record yes  record 10  revive yes", s.Line("fail"));
-                run.Do("wait 1");
-                Assert.InRange(run.State().Number("fail", "countdown"), 0.7f, 0.9f);
-                s = run.Until(x => x.Line("panels") == "panels Panel_Open", 8);
-                Assert.StartsWith("level 1  next 2  score 0", s.Line("level"));
-
-                run.Do("wait 0.5", "down 540 900", "up");
-                run.Until(Failed);
                 run.Do("click ReviveButton");
                 s = run.Until(x => !Failed(x) && x.Rings[0].Parts.Any(p => p.Angle == 0 && p.Colour == x.Get("ball", "colour")));
                 Assert.Contains("ShowAds(WatchVideoCallback, 7, 1)", run.Heard);
@@ -287,6 +290,13 @@ namespace Tests
                 s = run.State();
                 Assert.Equal("panels Panel_Open", s.Line("panels"));
                 Assert.Equal("0", Score(s));
+
+                run.Do("down 540 900", "up");
+                run.Until(Failed);
+                run.Do("wait 1");
+                Assert.InRange(run.State().Number("fail", "countdown"), 0.7f, 0.9f);
+                s = run.Until(x => x.Line("panels") == "panels Panel_Open", 8);
+                Assert.StartsWith("level 1  next 2  score 0", s.Line("level"));
             }
         }
 

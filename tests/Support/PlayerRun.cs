@@ -97,14 +97,14 @@ namespace Tests
             get { return m_Heard.ToString(); }
         }
 
-        /// <summary>Waits in steps of 0.05 s until the screen shows what is wanted.</summary>
-        public State Until(Func<State, bool> done, float seconds = 30)
+        /// <summary>Waits in steps (0.05 s unless given) until the screen shows what is wanted.</summary>
+        public State Until(Func<State, bool> done, float seconds = 30, float step = 0.05f)
         {
             State s = State();
-            for (float t = 0; !done(s); t += 0.05f)
+            for (float t = 0; !done(s); t += step)
             {
                 Assert.True(t < seconds, "not reached in " + seconds + " s:\n" + s);
-                Do("wait 0.05");
+                Do("wait " + step.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 s = State();
             }
             return s;
