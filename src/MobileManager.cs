@@ -45,7 +45,10 @@ public class MobileManager : MonoBehaviour {
             {
                 VideoIsNotReady();
             }
-            if (ShowVideoComplete != null) ShowVideoComplete();
+            if(ShowVideoComplete != null)
+            {
+                ShowVideoComplete();
+            }
         };
     }
 
@@ -113,9 +116,15 @@ public class MobileManager : MonoBehaviour {
 
     public static void ShowVideo(string showType, UnityAction<bool> callback)
     {
-        if (m_Instance.WaitForShowVideo != null) m_Instance.WaitForShowVideo();
+        if(m_Instance.WaitForShowVideo != null)
+        {
+            m_Instance.WaitForShowVideo();
+        }
         m_Instance.m_AndroidManager.ShowVideoAds(showType, (success)=> {
-            if (m_Instance.ShowVideoComplete != null) m_Instance.ShowVideoComplete();
+            if(m_Instance.ShowVideoComplete != null)
+            {
+                m_Instance.ShowVideoComplete();
+            }
             if(callback != null)
             {
                 callback(success);

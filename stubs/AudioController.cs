@@ -5,7 +5,6 @@ using System.Collections.Generic;
 public static class AudioController
 {
     static readonly object s_Lock = new object();
-    static readonly List<string> s_Played = new List<string>();
     static readonly List<string> s_Pending = new List<string>();
     static readonly Dictionary<string, float> s_CategoryVolumes = new Dictionary<string, float>();
 
@@ -13,7 +12,6 @@ public static class AudioController
     {
         lock (s_Lock)
         {
-            s_Played.Add(audioID);
             s_Pending.Add(audioID);
         }
     }
@@ -33,18 +31,6 @@ public static class AudioController
         {
             float v;
             return s_CategoryVolumes.TryGetValue(category, out v) ? v : 1f;
-        }
-    }
-
-    /// <summary>Every id played since the start, in order.</summary>
-    public static List<string> Played
-    {
-        get
-        {
-            lock (s_Lock)
-            {
-                return new List<string>(s_Played);
-            }
         }
     }
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -42,6 +43,9 @@ namespace Tests
             try
             {
                 AndroidActivity.current.TakeCalls();
+                GameManager.userData.NoAds = false;
+                ObscuredPrefs.SetBool("save - noAds", false);
+                Assert.False(GameManager.userData.NoAds || ObscuredPrefs.GetBool("save - noAds", true));
                 Panel_Open.GetInstance().transform.Find("NoAdsButton").GetComponent<Button>().onClick.Invoke();
                 Engine.Run(0.1f);
                 Assert.True(GameManager.userData.NoAds);

@@ -41,13 +41,19 @@ namespace Tests
                 Assert.Equal(offline.time.ToString(), ObscuredPrefs.GetString("save_ID_OfflineTime"));
 
                 server.Dispose();
-                Assert.False(Ask(out offline));
+                Environment.SetEnvironmentVariable("UNITY_NETWORK", "none");
+                offline = new GameObject("OfflineTime").AddComponent<OfflineTime>();
+                bool? answer = null;
+                offline.callback = ok => answer = ok;
+                offline.UpdateWebTime(true);
+                Assert.False(answer);
                 Assert.Equal(DateTime.MinValue, offline.time);
             }
             finally
             {
                 server.Dispose();
                 Environment.SetEnvironmentVariable("http_proxy", proxy);
+                Environment.SetEnvironmentVariable("UNITY_NETWORK", null);
             }
         }
     }

@@ -9,16 +9,6 @@ namespace Com.LuisPedroFonseca.ProCamera2D
     {
         public List<int> Shakes = new List<int>();
 
-        public int ShakeCount
-        {
-            get { return Shakes.Count; }
-        }
-
-        public int LastPresetIndex
-        {
-            get { return Shakes.Count == 0 ? -1 : Shakes[Shakes.Count - 1]; }
-        }
-
         public void Shake(int presetIndex)
         {
             Shakes.Add(presetIndex);

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour (Unity's engine is not available
 // here): the lifecycle flags that the frame loop reads, coroutines and Invoke.
-using System;
 using System.Collections;
 using System.Reflection;
 
@@ -35,26 +34,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return m_GameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return m_GameObject.GetComponent(type);
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return transform.GetComponentInChildren<T>();
-        }
-
-        public bool CompareTag(string value)
-        {
-            return m_GameObject.tag == value;
-        }
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            m_GameObject.SendMessage(methodName, value);
         }
     }
 
@@ -118,14 +97,6 @@ namespace UnityEngine
             Engine.StopCoroutines(this, methodName);
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                routine.m_Done = true;
-            }
-        }
-
         public void StopAllCoroutines()
         {
             Engine.StopCoroutines(this, null);
@@ -134,11 +105,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time)
         {
             Engine.Invoke(this, methodName, time);
-        }
-
-        public void CancelInvoke()
-        {
-            Engine.CancelInvoke(this);
         }
     }
 }

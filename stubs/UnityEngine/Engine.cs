@@ -563,11 +563,6 @@ namespace UnityEngine
             s_Invokes.Add(new KeyValuePair<MonoBehaviour, KeyValuePair<string, double>>(owner, new KeyValuePair<string, double>(name, Time.s_Time + delay)));
         }
 
-        internal static void CancelInvoke(MonoBehaviour owner)
-        {
-            s_Invokes.RemoveAll(i => i.Key == (object)owner);
-        }
-
         static void RunInvokes()
         {
             var due = s_Invokes.FindAll(i => i.Value.Value <= Time.s_Time + 1e-6);

@@ -38,11 +38,6 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public static implicit operator bool(Object o)
-        {
-            return !IsNull(o);
-        }
-
         public override bool Equals(object other)
         {
             return other is Object o ? this == o : (other == null && IsNull(this));
@@ -66,11 +61,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return (T)Clone(original, parent);
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Clone(original, null);
         }
 
         public static void Destroy(Object obj)

@@ -63,7 +63,6 @@ namespace UnityEngine
     {
         internal Collider m_Collider;
         internal Vector3 m_Point;
-        internal float m_Distance;
 
         public Collider collider
         {
@@ -79,21 +78,11 @@ namespace UnityEngine
         {
             get { return m_Point; }
         }
-
-        public float distance
-        {
-            get { return m_Distance; }
-        }
     }
 
     public struct RaycastHit2D
     {
         readonly Collider2D m_Collider;
-
-        internal RaycastHit2D(Collider2D collider)
-        {
-            m_Collider = collider;
-        }
 
         public Collider2D collider
         {
@@ -147,7 +136,6 @@ namespace UnityEngine
                         best = distance;
                         hitInfo.m_Collider = box;
                         hitInfo.m_Point = p;
-                        hitInfo.m_Distance = distance;
                     }
                 }
             }

@@ -1,7 +1,8 @@
 // Stand-in for Unity's rendering side (Shader, Texture, RenderTexture, Material, Graphics, Renderer,
 // TrailRenderer, ParticleSystem, Animator, AudioClip, CanvasGroup, Camera; Unity's engine is not
-// available here). Nothing is drawn: materials, renderers and effects keep what is set on them, Blit
-// records what went into a render texture, and the camera has a simple perspective projection.
+// available here). Nothing is drawn: materials, renderers and effects keep what is set on them,
+// Blit records the material that a render texture was made through, and the camera has a simple
+// perspective projection.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -46,10 +47,8 @@ namespace UnityEngine
     {
         public int depth;
 
-        /// <summary>What was last blitted into this texture, and through which material (null: a plain copy).</summary>
-        public Texture source;
+        /// <summary>The material that the last blit into this texture went through (null: a plain copy).</summary>
         public Material material;
-        public int blitCount;
 
         public RenderTexture(int width, int height, int depth)
         {
@@ -140,12 +139,6 @@ namespace UnityEngine
         {
             m_Textures[name] = value;
         }
-
-        public Texture GetTexture(string name)
-        {
-            Texture v;
-            return m_Textures.TryGetValue(name, out v) ? v : null;
-        }
     }
 
     public static class Graphics
@@ -161,15 +154,12 @@ namespace UnityEngine
             {
                 return;
             }
-            dest.source = source;
             dest.material = mat;
-            dest.blitCount++;
         }
     }
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         // Instantiate gives a clone its own copy of this material (an engine type's Material field).
         Material m_Material;
 
@@ -184,12 +174,6 @@ namespace UnityEngine
                 }
                 return m_Material;
             }
-            set { m_Material = value; }
-        }
-
-        public Material sharedMaterial
-        {
-            get { return material; }
             set { m_Material = value; }
         }
     }
@@ -276,11 +260,9 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
         float m_Aspect = -1f;
 
-        /// <summary>The effects that ran in the last rendered frame, in order, and the frame they made.</summary>
-        [NonCopied] public List<Behaviour> lastEffects = new List<Behaviour>();
+        /// <summary>The frame that the last rendered frame's effects made.</summary>
         [NonCopied] public RenderTexture lastFrame;
 
         /// <summary>The first enabled camera on an active live object tagged MainCamera.</summary>
@@ -363,7 +345,6 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                var effects = new List<Behaviour>();
                 RenderTexture src = new RenderTexture(Screen.width, Screen.height, 24);
                 foreach (Component c in go.m_Components.ToArray())
                 {
@@ -379,10 +360,8 @@ namespace UnityEngine
                     }
                     var dst = new RenderTexture(Screen.width, Screen.height, 24);
                     Engine.Call(b, m, new object[] { src, dst });
-                    effects.Add(b);
                     src = dst;
                 }
-                cam.lastEffects = effects;
                 cam.lastFrame = src;
             }
         }

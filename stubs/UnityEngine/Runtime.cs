@@ -13,7 +13,6 @@ namespace UnityEngine
         public static float fixedDeltaTime = 0.02f;
         internal static double s_Time, s_UnscaledTime;
         public static float time { get { return (float)s_Time; } }
-        public static float unscaledTime { get { return (float)s_UnscaledTime; } }
         public static float realtimeSinceStartup { get { return (float)s_UnscaledTime; } }
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
@@ -106,10 +105,7 @@ namespace UnityEngine
     public enum TouchPhase
     {
         Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled
+        Moved
     }
 
     public struct Touch

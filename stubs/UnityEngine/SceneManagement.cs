@@ -41,11 +41,6 @@ namespace UnityEngine.SceneManagement
         {
             get { return m_Data != null && m_Data.loaded; }
         }
-
-        public bool IsValid()
-        {
-            return m_Data != null;
-        }
     }
 
     public static class SceneManager

@@ -133,12 +133,6 @@ namespace UnityEngine
             set { m_LocalRotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
         public Matrix4x4 localToWorldMatrix
         {
             get
@@ -180,12 +174,7 @@ namespace UnityEngine
             get { return rotation * Vector3.up; }
         }
 
-        public Vector3 forward
-        {
-            get { return rotation * Vector3.forward; }
-        }
-
-        public new T GetComponentInChildren<T>()
+        public T GetComponentInChildren<T>()
         {
             if (!gameObject.activeInHierarchy)
             {

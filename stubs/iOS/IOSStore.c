@@ -30,11 +30,6 @@ const char *TakeCalls(void)
     return taken;
 }
 
-void InitIAPManager(void)
-{
-    Record("InitIAPManager", "");
-}
-
 int IsProductAvailable(void)
 {
     Record("IsProductAvailable", "");
@@ -57,9 +52,4 @@ void BuyProduct(const char *id)
 {
     Record("BuyProduct", id);
     s_Send(Receiver, "isBuyFinish", "false");
-}
-
-void IsLogin(void)
-{
-    Record("IsLogin", "");
 }
