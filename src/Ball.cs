@@ -251,7 +251,7 @@ public class Ball : MonoBehaviour {
 				return;
 
 				default:
-					if(targetPlat.isFall) { // 如果板子已经下落了
+					if(targetPlat == null || targetPlat.isFall) { // 如果板子已经下落了
 						return;
 					}
 
@@ -354,6 +354,8 @@ public class Ball : MonoBehaviour {
 			if (m_ComboTimes >= (6)) m_ComboTimes = 6;
 			m_HitPlatTimes = 0;
 			GameManager.mainLogic.PassPlat();
+		} else {
+			m_HitPlatTimes ++;
 		}
 
 		AudioController.Play ("combo_" + (m_ComboTimes + 2));

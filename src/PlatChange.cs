@@ -60,16 +60,16 @@ public class PlatChange
         }
         if (isUnlimited)
         {
-            m_SuperEnergy = 0;
+            superEnergy = 0;
             score = 0;
             passNum = 0;
             Debug.Log("无限制模式初始化");
         }
         else
         {
-            // Leaving endless mode drops super without calling the ball or camera, so their
-            // effects are not switched off here.
-            isSuper = false;
+            // Leaving endless mode drops super through the property, which also switches off the
+            // ball's and camera's effects.
+            superEnergy = 0;
         }
     }
     public void StartGameInitData()

@@ -136,7 +136,7 @@ namespace BraraNex.Time
                 }
                 else
                 {
-                    m_WebTime.AddSeconds((DateTime.Now - m_StartTime).TotalSeconds);
+                    m_WebTime = m_WebTime.AddSeconds((DateTime.Now - m_StartTime).TotalSeconds);
                     HadGetWebTime();
                     yield break;
                 }
