@@ -42,7 +42,7 @@ public class Difficult
     /// and the second is -1 for every platform except the first. deep is the platform's index in
     /// the level, counted from 0.
     /// </summary>
-    public static void GetPlet(Plat plat, int level, int deep)
+    public static void GetPlat(Plat plat, int level, int deep)
     {
         // 第一个平台不需要奖励
         if (deep == 0)
@@ -52,12 +52,12 @@ public class Difficult
             PlatData.InitPlatData(0, 0, plat);
             return;
         }
-        PlatChange directory = PlatChange.GetInstance();
+        PlatChange platChange = PlatChange.GetInstance();
         // In endless mode, depth and level are ignored. The kind depends only on passNum, so the
         // mix shifts toward higher kinds as the player goes on.
-        if (directory.isUnlimited)
+        if (platChange.isUnlimited)
         {
-            int passNum = directory.passNum;
+            int passNum = platChange.passNum;
             // The integer overload of Random.Range excludes its upper bound, so this gives 0 to
             // 99. Because 0 is included, a threshold t covers t + 1 values. For example, random <=
             // 80 is 81 of 100 draws, not 80.
@@ -407,7 +407,7 @@ public class Difficult
         // The draw is made inside each depth band, because the band that sets only kind 0 needs no
         // random value.
         int random = 0;
-        // GetPlet already handles depth 0, so this branch only matters when the method is called
+        // GetPlat already handles depth 0, so this branch only matters when the method is called
         // some other way.
         if (deep < 1)
         {

@@ -726,13 +726,13 @@ public class MainLogic : MonoBehaviour
                         case 7:
                         case 15:
                             platColor = m_BornColor;
-                            Difficult.GetPlet(_plat, 0, 0);
+                            Difficult.GetPlat(_plat, 0, 0);
                             isGrey = false;
                             break;
                         case 3:
                         case 6:
                             platColor = Color.grey;
-                            Difficult.GetPlet(_plat, 0, 0);
+                            Difficult.GetPlat(_plat, 0, 0);
                             isGrey = false;
                             break;
                         case 4:
@@ -746,7 +746,7 @@ public class MainLogic : MonoBehaviour
                                 }
                             }
 
-                            Difficult.GetPlet(_plat, 0, 0);
+                            Difficult.GetPlat(_plat, 0, 0);
                             isGrey = false;
                             break;
                         case 8:
@@ -765,7 +765,7 @@ public class MainLogic : MonoBehaviour
                                 _plat.items.Add(model);
                             }
                             platColor = m_BornColor;
-                            Difficult.GetPlet(_plat, 0, 0);
+                            Difficult.GetPlat(_plat, 0, 0);
                             isGrey = false;
                             break;
                         case 14:
@@ -783,7 +783,7 @@ public class MainLogic : MonoBehaviour
                             }
                             break;
                         default:
-                            Difficult.GetPlet(_plat, 0, 0);
+                            Difficult.GetPlat(_plat, 0, 0);
                             isGrey = true;
                             break;
                     }
@@ -796,12 +796,12 @@ public class MainLogic : MonoBehaviour
                         case 0:
                         case 1:
                             platColor = m_BornColor;
-                            Difficult.GetPlet(_plat, 0, 0);
+                            Difficult.GetPlat(_plat, 0, 0);
                             isGrey = false;
                             break;
                         case 2:
                             platColor = Color.grey;
-                            Difficult.GetPlet(_plat, 0, 0);
+                            Difficult.GetPlat(_plat, 0, 0);
                             isGrey = false;
                             break;
                         case 3:
@@ -814,7 +814,7 @@ public class MainLogic : MonoBehaviour
                                 }
                             }
 
-                            Difficult.GetPlet(_plat, 0, 0);
+                            Difficult.GetPlat(_plat, 0, 0);
                             isGrey = false;
                             break;
                         case 4:
@@ -831,11 +831,11 @@ public class MainLogic : MonoBehaviour
                                 _plat.items.Add(model);
                             }
                             platColor = m_BornColor;
-                            Difficult.GetPlet(_plat, 0, 0);
+                            Difficult.GetPlat(_plat, 0, 0);
                             isGrey = false;
                             break;
                         default:
-                            Difficult.GetPlet(_plat, 0, 0);
+                            Difficult.GetPlat(_plat, 0, 0);
                             isGrey = true;
                             break;
                     }
@@ -844,7 +844,7 @@ public class MainLogic : MonoBehaviour
             else
             {
                 if (!isWhite)
-                    Difficult.GetPlet(_plat, level, deep);
+                    Difficult.GetPlat(_plat, level, deep);
                 else
                     PlatData.InitPlatData(1, 2, _plat);
 

@@ -49,28 +49,28 @@ namespace Tests
         }
 
         [Fact]
-        public void GetPletPicksTheLayoutKindByLevelDepthAndMode()
+        public void GetPlatPicksTheLayoutKindByLevelDepthAndMode()
         {
             Plat plat = SpawnPlat();
             try
             {
-                Difficult.GetPlet(plat, 30, 0);
+                Difficult.GetPlat(plat, 30, 0);
                 Assert.Equal("Plat_0_0", plat.name);
                 for (int i = 0; i < 20; i++)
                 {
-                    Difficult.GetPlet(plat, 5, 1 + i % 2);
+                    Difficult.GetPlat(plat, 5, 1 + i % 2);
                     Assert.StartsWith("Plat_0_", plat.name);
-                    Difficult.GetPlet(plat, 20, 45);
+                    Difficult.GetPlat(plat, 20, 45);
                     Assert.Contains(plat.name.Substring(0, 7), new[] { "Plat_3_", "Plat_4_", "Plat_5_" });
                 }
                 PlatChange.GetInstance().isUnlimited = true;
                 PlatChange.GetInstance().passNum = 10;
-                Difficult.GetPlet(plat, 20, 45);
+                Difficult.GetPlat(plat, 20, 45);
                 Assert.StartsWith("Plat_0_", plat.name);
                 PlatChange.GetInstance().passNum = 500;
                 for (int i = 0; i < 20; i++)
                 {
-                    Difficult.GetPlet(plat, 0, 45);
+                    Difficult.GetPlat(plat, 0, 45);
                     Assert.DoesNotContain("Plat_0_", plat.name);
                 }
             }
