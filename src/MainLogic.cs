@@ -186,7 +186,7 @@ public class MainLogic : MonoBehaviour
     public void StartGame()
     {
         Debug.Log("开始游戏!!");
-        PlatData dat = PlatData.GetInstance();
+        PlatData.GetInstance();
         // Init runs first because it sets m_PlatNum, m_StartPlatY and the level colours that
         // ChangeWorldColor and CreateStartPlat read.
         Init();
@@ -309,8 +309,7 @@ public class MainLogic : MonoBehaviour
 
             // Progress counts the platform reached, including index 0. With m_CurrentArrive 2 and
             // 5 platforms, progress is 3/5 = 0.6.
-            var process = ((float)(m_CurrentArrive + 1) / (float)m_PlatNum);
-            GameManager.ui.progress = process;
+            GameManager.ui.progress = (float)(m_CurrentArrive + 1) / m_PlatNum;
             GameManager.ui.UpdateCurrentScore(m_CurrentScore);
             GameManager.ui.JumpScore(currentAdd, m_Player.transform);
         }
@@ -318,13 +317,11 @@ public class MainLogic : MonoBehaviour
 
     }
 
-    public void JumpSocre()
+    public void JumpScore()
     {
         m_PassPlatWithOutStop++;
         var currentAdd = (m_CurrentLevel + 1) * m_PassPlatWithOutStop;
         m_CurrentScore = m_CurrentScore + currentAdd;
-
-        var manage = PlatChange.GetInstance();
     }
 
 
@@ -402,8 +399,8 @@ public class MainLogic : MonoBehaviour
     {
         GameManager.ui.m_fail.gameObject.SetActive(true);
 
-        var process = ((float)(m_CurrentArrive + 1) / (float)m_PlatNum);
-        GameManager.ui.m_fail.Process = (int)(process * 100);
+        var progress = (float)(m_CurrentArrive + 1) / m_PlatNum;
+        GameManager.ui.m_fail.Progress = (int)(progress * 100);
     }
 
 
@@ -750,8 +747,8 @@ public class MainLogic : MonoBehaviour
                             isGrey = false;
                             break;
                         case 8:
-                            Vector3 bonsPosition = new Vector3(0, m_StartPlatY - (deep + 1) * m_PlatDistance, 0);
-                            int angle1 = 0;
+                            Vector3 bonusPosition = new Vector3(0, m_StartPlatY - (deep + 1) * m_PlatDistance, 0);
+                            int angle = 0;
                             // This places 12 boost items 30 degrees apart around the ring, so
                             // together they make a full circle.
                             for (int loop = 0; loop < 12; loop++)
@@ -759,8 +756,8 @@ public class MainLogic : MonoBehaviour
                                 GameObject go = BraraNex.PoolManager.Pool.Spawn("SuperSpeed");
                                 go.transform.SetParent(m_PlatLayer);
                                 Model_SuperSpeedItem model = go.GetComponent<Model_SuperSpeedItem>();
-                                model.Show(bonsPosition, false, angle1);
-                                angle1 += 30;
+                                model.Show(bonusPosition, false, angle);
+                                angle += 30;
                                 model.plat = _plat;
                                 _plat.items.Add(model);
                             }
@@ -818,15 +815,15 @@ public class MainLogic : MonoBehaviour
                             isGrey = false;
                             break;
                         case 4:
-                            Vector3 bonsPosition = new Vector3(0, m_StartPlatY - (deep + 1) * m_PlatDistance, 0);
-                            int angle1 = 0;
+                            Vector3 bonusPosition = new Vector3(0, m_StartPlatY - (deep + 1) * m_PlatDistance, 0);
+                            int angle = 0;
                             for (int loop = 0; loop < 12; loop++)
                             {
                                 GameObject go = BraraNex.PoolManager.Pool.Spawn("SuperSpeed");
                                 go.transform.SetParent(m_PlatLayer);
                                 Model_SuperSpeedItem model = go.GetComponent<Model_SuperSpeedItem>();
-                                model.Show(bonsPosition, false, angle1);
-                                angle1 += 30;
+                                model.Show(bonusPosition, false, angle);
+                                angle += 30;
                                 model.plat = _plat;
                                 _plat.items.Add(model);
                             }

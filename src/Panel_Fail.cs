@@ -13,7 +13,7 @@ public class Panel_Fail : PanelView
     [SerializeField] private Text m_process; 
     private int m_failInter;   
     private bool m_CanTouch;
-    public int Process { set { m_process.text = value + "%"; } }
+    public int Progress { set { m_process.text = value + "%"; } }
     public float BestScore { set { m_record.text = value.ToString(); } }
     private bool isBest;
     public bool IsBest { set { isBest = value; }get { return isBest; } }
