@@ -31,7 +31,7 @@ public class GameManager : MonoBehaviour
         // the player never sees the scene half set up.
         mainLogic.World.gameObject.SetActive(false);
 
-        CheckMoblieManager();
+        CheckMobileManager();
 
         // All Unity logging is turned off from here on, including the Debug.Log calls elsewhere.
         Debug.unityLogger.logEnabled = false;
@@ -39,21 +39,21 @@ public class GameManager : MonoBehaviour
 
 
 
-    private void CheckMoblieManager()
+    private void CheckMobileManager()
     {
-        var sample = MobileManager.GetInstance();
-        sample.WaitForShowVideo = delegate
+        var mobileManager = MobileManager.GetInstance();
+        mobileManager.WaitForShowVideo = delegate
         {
             // isMute also saves the setting, which ShowVideoComplete reads back: keep the user's.
             bool saved = userData.isMute;
             ui.m_open.isMute = true;
             userData.isMute = saved;
         };
-        sample.VideoIsNotReady = delegate
+        mobileManager.VideoIsNotReady = delegate
         {
             Debug.LogWarning("视频没有准备好");
         };
-        sample.ShowVideoComplete = delegate
+        mobileManager.ShowVideoComplete = delegate
         {
             // Sound goes back to the user's mute setting after a video ends.
             ui.m_open.isMute = userData.isMute;

@@ -13,7 +13,7 @@ public abstract class PanelView : MonoBehaviour
     //打开View
     public virtual void OpenPanel()
     {
-        PrePareOpen();
+        PrepareOpen();
         ActionIn();
     }
 
@@ -79,7 +79,7 @@ public abstract class PanelView : MonoBehaviour
     public virtual void OnStart()
     {    }
     //打开之前处理什么
-    protected virtual void PrePareOpen()
+    protected virtual void PrepareOpen()
     {
 
     }

@@ -106,12 +106,12 @@ public class Panel_Open : PanelView
         m_EffectPixel.gameObject.SetActive(Panel_Tutorial.hasChecked);
         m_EffectSaturation.gameObject.SetActive(Panel_Tutorial.hasChecked);
         // The toggle visibility is set before the check.
-        CheckEffecet();
+        CheckEffect();
     }
     /// <summary>
     /// 检查效果开关
     /// </summary>
-    public void CheckEffecet()
+    public void CheckEffect()
     {
         int level = GameManager.userData.level;
         m_EffectBloom.CheckLevel(level);
