@@ -145,7 +145,7 @@ namespace BraraNex.TouchManager{
             get { return m_IsCheckTocuhObject;}
         }
 
-        public bool isCheckTouchOffest
+        public bool isCheckTouchOffset
         {
             get { return m_IsCheckTouchOffest;}
         }
@@ -153,17 +153,17 @@ namespace BraraNex.TouchManager{
         /// <summary>
         /// Only the helper made in Awake exists, so this is read only after Awake has run.
         /// </summary>
-        public Vector2 offest
+        public Vector2 offset
         {
             get
             {
                 if (Application.isMobilePlatform)
                 {
-                    return m_Mobile.offest;
+                    return m_Mobile.offset;
                 }
                 else
                 {
-                    return m_Platform.offest;
+                    return m_Platform.offset;
                 }
             }
         }

@@ -11,7 +11,7 @@ namespace BraraNex.TouchManager
         private bool[] m_FingerIDs;
         private int m_FingerID;
         private Vector2[] m_LastTouchPoint;
-        private Vector2 m_TouchsPoint;
+        private Vector2 m_TouchPoint;
         private RaycastHit2D m_Hit2D;
         private RaycastHit m_Hit;
         private bool m_TouchUpAll;
@@ -38,7 +38,7 @@ namespace BraraNex.TouchManager
             m_TouchUpAll = true;
         }
 
-        public Vector2 offest
+        public Vector2 offset
         {
             get { return m_Offset; }
         }
@@ -56,7 +56,7 @@ namespace BraraNex.TouchManager
             }
 
             // A zero-direction ray only hits the collider under the point, as a point test.
-            m_Hit2D = Physics2D.Raycast(m_Manager.mainCamera.ScreenToWorldPoint(m_TouchsPoint), Vector2.zero);
+            m_Hit2D = Physics2D.Raycast(m_Manager.mainCamera.ScreenToWorldPoint(m_TouchPoint), Vector2.zero);
             if (m_Hit2D)
             {
                 m_Manager.onTouchDown2D.Invoke(m_Hit2D.collider, m_FingerID);
@@ -69,7 +69,7 @@ namespace BraraNex.TouchManager
             {
                 return;
             }
-            if (Physics.Raycast(m_Manager.mainCamera.ScreenPointToRay(m_TouchsPoint), out m_Hit))
+            if (Physics.Raycast(m_Manager.mainCamera.ScreenPointToRay(m_TouchPoint), out m_Hit))
             {
                 m_Manager.onTouchDown3D.Invoke(m_Hit.collider, m_FingerID);
             }
@@ -78,10 +78,10 @@ namespace BraraNex.TouchManager
         void TouchDown()
         {
             m_FingerIDs[m_FingerID] = true;
-            m_LastTouchPoint[m_FingerID] = m_TouchsPoint + Vector2.zero;
+            m_LastTouchPoint[m_FingerID] = m_TouchPoint + Vector2.zero;
 
             // In offset mode only finger 0 starts a drag; it reports a down with a null collider.
-            if (m_FingerID == 0 && m_Manager.isCheckTouchOffest)
+            if (m_FingerID == 0 && m_Manager.isCheckTouchOffset)
             {
 
                 m_Manager.onTouchDown2D.Invoke(null, 0);
@@ -98,23 +98,23 @@ namespace BraraNex.TouchManager
                 return;
             }
             // Moves are raised only when the position changed since the down.
-            if ((m_TouchsPoint - m_LastTouchPoint[m_FingerID]).sqrMagnitude <= 0)
+            if ((m_TouchPoint - m_LastTouchPoint[m_FingerID]).sqrMagnitude <= 0)
             {
                 return;
             }
 
-            if (m_FingerID == 0 && m_Manager.isCheckTouchOffest)
+            if (m_FingerID == 0 && m_Manager.isCheckTouchOffset)
             {
                 // The last point is not updated after a down, so the offset is measured from where
                 // the finger went down. Example: down at (100,100), now at (130,90) gives
                 // (30,-10).
-                m_Offset = m_TouchsPoint - m_LastTouchPoint[m_FingerID];
+                m_Offset = m_TouchPoint - m_LastTouchPoint[m_FingerID];
                 m_Manager.onTouchMove.Invoke(m_Offset, 0);
                 
             }
             else
             {
-                m_Manager.onTouchMove.Invoke(m_TouchsPoint, m_FingerID);
+                m_Manager.onTouchMove.Invoke(m_TouchPoint, m_FingerID);
             }
         }
 
@@ -130,10 +130,10 @@ namespace BraraNex.TouchManager
                     return;
                 }
                 m_FingerID = Input.touches[i].fingerId;
-                m_TouchsPoint = Input.touches[i].position;
+                m_TouchPoint = Input.touches[i].position;
                 // A finger that is already down skips the down logic and is only checked for
                 // movement.
-                if (!m_FingerIDs[m_FingerID] && !m_Manager.isPointerOverUI(m_TouchsPoint)){
+                if (!m_FingerIDs[m_FingerID] && !m_Manager.isPointerOverUI(m_TouchPoint)){
                     TouchDown();
                     CheckHit2DObject();
                     CheckHit3DObject();

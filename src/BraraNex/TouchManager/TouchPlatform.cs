@@ -24,7 +24,7 @@ namespace BraraNex.TouchManager
             UpdateTouchUp();
         }
 
-        public Vector2 offest
+        public Vector2 offset
         {
             get { return m_Offset; }
         }
@@ -51,7 +51,7 @@ namespace BraraNex.TouchManager
         void TouchDown(){
             m_IsOnTouch = true;
             m_LastPoint = m_Point + Vector2.zero;
-            if (!m_Manager.isCheckTouchOffest)
+            if (!m_Manager.isCheckTouchOffset)
             {
                 return;
             }
@@ -72,7 +72,7 @@ namespace BraraNex.TouchManager
             // The last point follows the cursor, so a move event fires only on frames where it
             // moved.
             m_LastPoint = m_Point + Vector2.zero;
-            if (m_Manager.isCheckTouchOffest)
+            if (m_Manager.isCheckTouchOffset)
             {
                 // The offset is measured from the press point and not from the previous frame.
                 // Example: press at (50,50), now at (80,40) gives (30,-10).
