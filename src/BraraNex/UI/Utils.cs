@@ -70,9 +70,7 @@ namespace BraraNex.UI
 
         public static Tweener CheckUIIsOutScreen(RectTransform ui, CanvasScaler uiScaler, bool useTweenerBack = true)
         {
-            Tweener tweener = CheckUIIsOutScreen(ui, GetContainerSize(uiScaler), useTweenerBack);
-
-            return tweener;
+            return CheckUIIsOutScreen(ui, GetContainerSize(uiScaler), useTweenerBack);
         }
 
         public static Tweener CheckUIIsOutScreen(RectTransform ui, Vector2 containerSize, bool useTweenerBack = true)
@@ -131,11 +129,11 @@ namespace BraraNex.UI
                 case CanvasScaler.ScreenMatchMode.MatchWidthOrHeight:
                     if (uiScaler.matchWidthOrHeight == 0.0f)
                     {
-                        result = MathScreen(true, value);
+                        result = MatchScreen(true, value);
                     }
                     else if (uiScaler.matchWidthOrHeight == 1.0f)
                     {
-                        result = MathScreen(false, value);
+                        result = MatchScreen(false, value);
                     }
                     break;
                 case CanvasScaler.ScreenMatchMode.Expand:
@@ -145,11 +143,11 @@ namespace BraraNex.UI
 
                         if (widthRatio < heightRatio)
                         {
-                            result = MathScreen(true, value);
+                            result = MatchScreen(true, value);
                         }
                         else
                         {
-                            result = MathScreen(false, value);
+                            result = MatchScreen(false, value);
                         }
                     }
                     break;
@@ -160,11 +158,11 @@ namespace BraraNex.UI
 
                         if (widthRatio > heightRatio)
                         {
-                            result = MathScreen(true, value);
+                            result = MatchScreen(true, value);
                         }
                         else
                         {
-                            result = MathScreen(false, value);
+                            result = MatchScreen(false, value);
                         }
                     }
                     break;
@@ -173,10 +171,10 @@ namespace BraraNex.UI
             return result;
         }
 
-        static Vector2 MathScreen(bool mathWidth, Vector2 designSize)
+        static Vector2 MatchScreen(bool matchWidth, Vector2 designSize)
         {
             Vector2 result = Vector2.zero;
-            if (mathWidth)
+            if (matchWidth)
             {
                 float ratio = Screen.width / designSize.x;
                 result.x = designSize.x;
