@@ -296,8 +296,8 @@ public class Ball : MonoBehaviour {
 
 	void CheckBallIsJump (RaycastHit hit, Plat plat) {
 		// The collider must carry a PlatHit, otherwise this throws.
-		Color collideLevel = hit.collider.GetComponent<PlatHit>().currentColor;
-		bool sameColor = collideLevel == color;
+		Color collideColor = hit.collider.GetComponent<PlatHit>().currentColor;
+		bool sameColor = collideColor == color;
 
 		if(sameColor) { // 如果能通过这个板则下落
 			if(plat != null && !plat.isFall) {
@@ -305,13 +305,13 @@ public class Ball : MonoBehaviour {
 				plat.ActiveDrop();
 				HitPlatAndJump(hit);
 			}
-		} else if(collideLevel == Color.white) {
+		} else if(collideColor == Color.white) {
 			// A white platform bounces the ball without counting as a pass, then takes the ball's
 			// colour.
 			HitPlatAndJump(hit, false);
 
 			plat.ChangeWhitePlat(color, hit.transform.parent);
-		} else if(collideLevel == Color.cyan) { // 变色瓷砖
+		} else if(collideColor == Color.cyan) { // 变色瓷砖
 			ChangeBallColor();
 			plat.ActiveDrop();
 			HitPlatAndJump(hit);

@@ -170,70 +170,70 @@ public class Plat : MonoBehaviour
     /// </summary>
     public void RandomColor(int level, Color[] colors)
     {
-        var perList = new List<Color>();
-        int type, newValue;
+        var colorList = new List<Color>();
+        int i, colorIndex;
         int partCnt = m_Parts.Length,
-            colorCnt, newColorCnt = colors.Length;
+            colorCnt, levelColorCnt = colors.Length;
         // 随机数组
         if (Random.Range(0.0f, 10.0f) < 3.5f)
         {
-            int carIndex;
-            var carColor = Ball.Instance.color;
-            for (type = 0; type < newColorCnt; type++)
+            int changeIndex;
+            var ballColor = Ball.Instance.color;
+            for (i = 0; i < levelColorCnt; i++)
             {
-                if (carColor != colors[type])
+                if (ballColor != colors[i])
                 {
-                    perList.Add(colors[type]);
+                    colorList.Add(colors[i]);
                 }
             }
-            // If every colour matches the ball, perList is empty and Random.Range(0, 0) indexing
+            // If every colour matches the ball, colorList is empty and Random.Range(0, 0) indexing
             // would fail.
-            colorCnt = perList.Count;
-            carIndex = Random.Range(0, partCnt);
+            colorCnt = colorList.Count;
+            changeIndex = Random.Range(0, partCnt);
             // Rerolls until it lands on a visible non-trigger part. It never exits if there is
             // none.
-            while (!m_Parts[carIndex].gameObject.activeSelf || m_Parts[carIndex].isTrigger)
+            while (!m_Parts[changeIndex].gameObject.activeSelf || m_Parts[changeIndex].isTrigger)
             {
-                carIndex = Random.Range(0, partCnt);
+                changeIndex = Random.Range(0, partCnt);
             }
-            for (type = 0; type < partCnt; type++)
+            for (i = 0; i < partCnt; i++)
             {
-                if (type != carIndex && m_Parts[type].gameObject.activeSelf && !m_Parts[type].isTrigger)
+                if (i != changeIndex && m_Parts[i].gameObject.activeSelf && !m_Parts[i].isTrigger)
                 {
-                    m_Parts[type].changeColor = false;
-                    newValue = Random.Range(0, colorCnt);
-                    m_Parts[type].platColor = perList[newValue];
+                    m_Parts[i].changeColor = false;
+                    colorIndex = Random.Range(0, colorCnt);
+                    m_Parts[i].platColor = colorList[colorIndex];
                 }
-                else if (type == carIndex)
+                else if (i == changeIndex)
                 {
-                    m_Parts[type].platColor = Color.cyan;
-                    m_Parts[type].changeColor = true;
+                    m_Parts[i].platColor = Color.cyan;
+                    m_Parts[i].changeColor = true;
                 }
             }
 
         }
         else
         {
-            for (type = 0; type < newColorCnt; type++)
+            for (i = 0; i < levelColorCnt; i++)
             {
-                perList.Add(colors[type]);
+                colorList.Add(colors[i]);
             }
-            for (type = 0; type < partCnt; type++)
+            for (i = 0; i < partCnt; i++)
             {
-                if (m_Parts[type].gameObject.activeSelf && !m_Parts[type].isTrigger)
+                if (m_Parts[i].gameObject.activeSelf && !m_Parts[i].isTrigger)
                 {
-                    m_Parts[type].changeColor = false;
-                    colorCnt = perList.Count;
+                    m_Parts[i].changeColor = false;
+                    colorCnt = colorList.Count;
                     if (colorCnt > 0)
                     {
-                        newValue = Random.Range(0, colorCnt);
-                        m_Parts[type].platColor = perList[newValue];
-                        perList.RemoveAt(newValue);
+                        colorIndex = Random.Range(0, colorCnt);
+                        m_Parts[i].platColor = colorList[colorIndex];
+                        colorList.RemoveAt(colorIndex);
                     }
                     else
                     {
-                        newValue = Random.Range(0, newColorCnt);
-                        m_Parts[type].platColor = colors[newValue];
+                        colorIndex = Random.Range(0, levelColorCnt);
+                        m_Parts[i].platColor = colors[colorIndex];
                     }
                 }
             }
