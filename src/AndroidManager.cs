@@ -27,8 +27,8 @@ public class AndroidManager : MonoBehaviour {
         }
         if (m_Instance == null)
         {
-            var go1 = Resources.Load<AndroidManager>("MobileManager/AndroidManager");
-            AndroidManager go = Instantiate(go1);
+            var prefab = Resources.Load<AndroidManager>("MobileManager/AndroidManager");
+            AndroidManager go = Instantiate(prefab);
             go.name = "AndroidManager";
             m_Instance = go.GetComponent<AndroidManager>();
         }
@@ -262,7 +262,6 @@ public class AndroidManager : MonoBehaviour {
     /// </summary>
     public static bool CheckNotify()
     {
-        bool isNotificationClicked = m_Instance.m_JavaObject.Call<bool>("CheckNotifyReceive");
-        return isNotificationClicked;
+        return m_Instance.m_JavaObject.Call<bool>("CheckNotifyReceive");
     }
 }

@@ -67,7 +67,7 @@ public class CameraManager : MonoBehaviour
 
     public void LateUpdate()
     {
-        if (m_ProCamera2D == null || m_ProCamera2D == null)
+        if (m_ProCamera2D == null)
         {
             return;
         }

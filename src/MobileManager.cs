@@ -22,8 +22,8 @@ public class MobileManager : MonoBehaviour {
 
         if (m_Instance == null)
         {
-            var gameObj = Resources.Load<MobileManager>("MobileManager/MobileManager");
-            MobileManager go = Instantiate(gameObj);
+            var prefab = Resources.Load<MobileManager>("MobileManager/MobileManager");
+            MobileManager go = Instantiate(prefab);
             go.name = "MobileManager";
             m_Instance = go.GetComponent<MobileManager>();
         }
