@@ -243,7 +243,7 @@ public class MainLogic : MonoBehaviour
 
         m_PassPlatWithOutStop = 0;
 
-        m_Player.transform.localPosition = m_PlayerCore + Vector3.zero;
+        m_Player.transform.localPosition = m_PlayerCore;
         GameManager.camera2D.SetPosition(m_PlayerCore.y + 8);
 
         GameManager.camera2D.Init();

@@ -644,9 +644,7 @@ public class PlatData {
         public void Create(PlatPart part) {
             part.gameObject.SetActive (isShow);
             if (isShow) {
-                // Adding Vector2.zero leaves the value unchanged. Vector2 is a struct, so the
-                // PlatPart gets its own copy either way.
-                part.rotation = rotation +Vector2.zero;
+                part.rotation = rotation;
                 // The core is rotated only around Y, with X and Z left at 0, so the angle turns
                 // the part around the platform's vertical axis.
                 part.coreRotation = new Vector3 (0, coreRotation, 0);

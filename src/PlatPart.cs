@@ -99,10 +99,8 @@ public class PlatPart : MonoBehaviour
         m_Rigidbody = null;
         m_Collider.isTrigger = true;
         transform.localRotation = Quaternion.Euler(0, m_CoreRotation.y, 0);
-        // Adding Vector3.zero yields a copy, which keeps later edits from reaching the serialized
-        // value.
-        transform.localScale = m_CoreScale + Vector3.zero;
-        m_CurrentRotation = m_CoreRotation + Vector3.zero;
+        transform.localScale = m_CoreScale;
+        m_CurrentRotation = m_CoreRotation;
         // A span under 5 degrees counts as static, e.g. limits (10, 13) never rotate.
         m_HasRotate = Mathf.Abs(m_Rotation.x - m_Rotation.y) >= 5;
         m_RotateSpeed = 0.375f;

@@ -78,7 +78,7 @@ namespace BraraNex.TouchManager
         void TouchDown()
         {
             m_FingerIDs[m_FingerID] = true;
-            m_LastTouchPoint[m_FingerID] = m_TouchPoint + Vector2.zero;
+            m_LastTouchPoint[m_FingerID] = m_TouchPoint;
 
             // In offset mode only finger 0 starts a drag; it reports a down with a null collider.
             if (m_FingerID == 0 && m_Manager.isCheckTouchOffset)

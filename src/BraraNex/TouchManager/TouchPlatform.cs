@@ -50,12 +50,12 @@ namespace BraraNex.TouchManager
         }
         void TouchDown(){
             m_IsOnTouch = true;
-            m_LastPoint = m_Point + Vector2.zero;
+            m_LastPoint = m_Point;
             if (!m_Manager.isCheckTouchOffset)
             {
                 return;
             }
-            m_TouchCorePoint = m_Point + Vector2.zero;
+            m_TouchCorePoint = m_Point;
             m_Manager.onTouchDown2D.Invoke(null, -1);
         }
 
@@ -71,7 +71,7 @@ namespace BraraNex.TouchManager
             }
             // The last point follows the cursor, so a move event fires only on frames where it
             // moved.
-            m_LastPoint = m_Point + Vector2.zero;
+            m_LastPoint = m_Point;
             if (m_Manager.isCheckTouchOffset)
             {
                 // The offset is measured from the press point and not from the previous frame.
