@@ -194,7 +194,7 @@ namespace BraraNex.Time
         {
             DateTime _dateTime = startTime;
             int _port = 13;
-            string[] _server = new string[]
+            string[] _servers = new string[]
             {
             "time.nist.gov",
             "clock.sgi.com",
@@ -213,11 +213,11 @@ namespace BraraNex.Time
             _socket.ReceiveTimeout = 5000;
 
             string _err = string.Empty;
-            foreach (var dd in _server)
+            foreach (var server in _servers)
             {
                 try
                 {
-                    _host = Dns.GetHostEntry(dd);
+                    _host = Dns.GetHostEntry(server);
 
                     // Only the first resolved address of each host is tried.
                     _address = _host.AddressList[0];
@@ -254,12 +254,12 @@ namespace BraraNex.Time
             }
             _socket.Close();
             // Split on spaces, field 1 is the date and field 2 is the clock time.
-            string[] tempArry = stringBuilder.ToString().Split(' ');
+            string[] fields = stringBuilder.ToString().Split(' ');
 
             // The time spent since startTime is added so the result matches the moment of reading
             // and not the moment of asking.
             TimeSpan timeSpan = DateTime.Now - _dateTime;
-            var dt = Convert.ToDateTime(tempArry[1] + " " + tempArry[2]).Add(timeSpan);  //修正本地时间 需要  执行这句代码前的间隔时间
+            var dt = Convert.ToDateTime(fields[1] + " " + fields[2]).Add(timeSpan);  //修正本地时间 需要  执行这句代码前的间隔时间
             // Shifts the UTC reply by eight hours.
             m_WebTime = dt.AddHours(8);
             return m_WebTime;
