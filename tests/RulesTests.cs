@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The rules that the jobs rest on, against the game loaded in this process.</summary>
+    /// <summary>The game's rules, against the game loaded in this process.</summary>
     public class RulesTests
     {
         public RulesTests()

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The jobs of the start issue, each through the player in a child process.</summary>
+    /// <summary>Whole games, each through the player in a child process.</summary>
     public class SceneTests
     {
         const string Blue = "#3278F0", Green = "#46C85A";
