@@ -14,7 +14,7 @@ public class PlatChange
     private bool m_Init;
 
     public int score;
-    private int m_Score;
+    private int m_BestScore;
     public int m_SuperEnergy;
     public readonly int deep = 6;
     public int passNum = 6;
@@ -43,7 +43,7 @@ public class PlatChange
         if (!m_Init)
         {
             m_Init = true;
-            m_Score = PlayerPrefs.GetInt(m_ID_Score, 0);
+            m_BestScore = PlayerPrefs.GetInt(m_ID_Score, 0);
             m_Camera = GameManager.camera2D.cameraTransform;
             if (isUnlimited)
             {
@@ -95,18 +95,18 @@ public class PlatChange
     {
         get
         {
-            return m_Score;
+            return m_BestScore;
         }
         set
         {
             // Only a higher value is stored; equal or lower scores are ignored, so the saved best
             // never decreases.
-            if(m_Score >= value)
+            if(m_BestScore >= value)
             {
                 return;
             }
-            m_Score = value;
-            PlayerPrefs.SetInt(m_ID_Score, m_Score);
+            m_BestScore = value;
+            PlayerPrefs.SetInt(m_ID_Score, m_BestScore);
             PlayerPrefs.Save();
         }
     }

@@ -295,7 +295,7 @@ namespace Tests
             Transform cylinder = GameObject.Find("Cylinder").transform;
             change.superEnergy = 0;
             change.isUnlimited = true;
-            typeof(PlatChange).GetField("m_Score", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(change, 0);
+            typeof(PlatChange).GetField("m_BestScore", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(change, 0);
             try
             {
                 GameManager.mainLogic.RepeatCurrentLevel();
